@@ -29,7 +29,7 @@ namespace LibEntite.Tools
                 Marshal.Copy(str, 0, Ptr, taille);
                 Marshal.WriteByte(Ptr, taille, 0);
             }
-            if (str.Length > (TaillePtr - 1)) throw new ExceptionsEntite(CodeErreurEntite.ERR_PETIT_BUF);
+            if (str.Length > (TaillePtr - 1)) throw new ExceptionsEntite(CodeErreurEntite.ERR_BUFFER_TROP_PETIT);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace LibEntite.Tools
             DateTime res;
             if (!DateTime.TryParseExact(date, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out res))
             {
-                throw new ExceptionsEntite(CodeErreurEntite.ERR_FORMAT_DATE);
+                throw new ExceptionsEntite(CodeErreurEntite.ERR_DATE_INVALIDE);
             }
             return res;
         }
@@ -114,7 +114,7 @@ namespace LibEntite.Tools
         /// <returns>La date normalisée</returns>
         public static string NormaliserDate(string date, string separateur)
         {
-            if (date == null || date.Length != 8) throw new ExceptionsEntite(CodeErreurEntite.ERR_FORMAT_DATE);
+            if (date == null || date.Length != 8) throw new ExceptionsEntite(CodeErreurEntite.ERR_DATE_INVALIDE);
             date = date.Insert(6, separateur);
             date = date.Insert(4, separateur);
             return date;

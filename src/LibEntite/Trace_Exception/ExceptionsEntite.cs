@@ -26,37 +26,37 @@ namespace LibEntite.Trace_Exception
         {
             s_TabLib[CodeErreurEntite.SUCCES]               = "Aucune erreur.";
             s_TabLib[CodeErreurEntite.ERR_MEMOIRE]              = "Erreur liée à la memoire.";
-            s_TabLib[CodeErreurEntite.ERR_POINTEUR]             = "Pointeur invalide.";
-            s_TabLib[CodeErreurEntite.ERR_PARAM]                = "Paramètre invalide.";
-            s_TabLib[CodeErreurEntite.ERR_PETIT_BUF]            = "Buffer trop petit.";
-            s_TabLib[CodeErreurEntite.ERR_FORMAT_DATE]          = "Format de date invalide.";
+            s_TabLib[CodeErreurEntite.ERR_PTR_INVALIDE]             = "Pointeur invalide.";
+            s_TabLib[CodeErreurEntite.ERR_PARAMETRE_INVALIDE]                = "Paramètre invalide.";
+            s_TabLib[CodeErreurEntite.ERR_BUFFER_TROP_PETIT]            = "Buffer trop petit.";
+            s_TabLib[CodeErreurEntite.ERR_DATE_INVALIDE]          = "Format de date invalide.";
             s_TabLib[CodeErreurEntite.ERR_DOSSIER_INTROUVABLE]  = "Dossier introuvable.";
             s_TabLib[CodeErreurEntite.ERR_FICHIER_INTROUVABLE]  = "Fichier introuvable.";
 
-            s_TabLib[CodeErreurEntite.ERR_CHARGEMENT_DLL] = "Cette fonction requiert un chargement de la DLL.";
+            s_TabLib[CodeErreurEntite.ERR_DLL_NON_CHARGEE] = "Cette fonction requiert un chargement de la DLL.";
 
-            s_TabLib[CodeErreurEntite.ERR_REPONSE_SER] = "La réponse renvoyée par le téle-service n'est pas celle attendue.";
-            s_TabLib[CodeErreurEntite.ERR_CONNEXION_SER] = "Un problème de connexion est survenu.";
+            s_TabLib[CodeErreurEntite.ERR_REPONSE_TLS_INATTENDUE] = "La réponse renvoyée par le téle-service n'est pas celle attendue.";
+            s_TabLib[CodeErreurEntite.ERR_PROBLEME_CONNEXION] = "Un problème de connexion est survenu.";
 
-            s_TabLib[CodeErreurEntite.ERR_NIRINS_INVALIDE] = "Le format du NIR est invalide.";
+            s_TabLib[CodeErreurEntite.ERR_NIR_INVALIDE] = "Le format du NIR est invalide.";
 
-            s_TabLib[CodeErreurEntite.ERR_NOM_PROPRIETE] = "Propriété inexistante.";
-            s_TabLib[CodeErreurEntite.ERR_VAL_PROPRIETE] = "Propriété invalide.";
+            s_TabLib[CodeErreurEntite.ERR_PROP_INTROUVABLE] = "Propriété inexistante.";
+            s_TabLib[CodeErreurEntite.ERR_PROP_INVALIDE] = "Propriété invalide.";
 
-            s_TabLib[CodeErreurEntite.ERR_SESSION_AS_NON_OUVERTE] = "Il est nécessaire d'ouvrir une session AS.";
+            s_TabLib[CodeErreurEntite.ERR_AUCUNE_SESSION_AS] = "Il est nécessaire d'ouvrir une session AS.";
 
-            s_TabLib[CodeErreurEntite.CHARGE_CERT] = "Impossible de charger les certificats du magasin.";
-            s_TabLib[CodeErreurEntite.CERT_SERVEUR_INVALIDE] = "Le certificat émis par le serveur est invalide.";
-            s_TabLib[CodeErreurEntite.CERT_SERVEUR_REVOQUE] = "Le certificat émis par le serveur est révoqué.";
-            s_TabLib[CodeErreurEntite.LISTE_REVOCATION_INVALIDE] = "La liste de révocation est invalide.";
-            s_TabLib[CodeErreurEntite.CHAINE_CERTIF_INVALIDE] = "La chaîne de certification émise par le serveur est invalide.";
+            s_TabLib[CodeErreurEntite.ERR_CERTIF_INTROUVABLE] = "Impossible de charger les certificats du magasin.";
+            s_TabLib[CodeErreurEntite.ERR_CERTIF_SERVEUR_INVALIDE] = "Le certificat émis par le serveur est invalide.";
+            s_TabLib[CodeErreurEntite.ERR_CERTIF_SERVEUR_REVOQUE] = "Le certificat émis par le serveur est révoqué.";
+            s_TabLib[CodeErreurEntite.ERR_LISTE_REVOCATION_INVALIDE] = "La liste de révocation est invalide.";
+            s_TabLib[CodeErreurEntite.ERR_CHAINE_CERTIF_INVALIDE] = "La chaîne de certification émise par le serveur est invalide.";
 
-            s_TabLib[CodeErreurEntite.ERR_BENEF_16ANS] = "Le bénéficiaire a moins de 16 ans.";
+            s_TabLib[CodeErreurEntite.ERR_CV_DATE_NAISSANCE_INVALIDE] = "Le bénéficiaire a moins de 16 ans.";
 
-            s_TabLib[CodeErreurEntite.ERR_IDFACPS_INVALIDE] = "Le format de l'identifiant de facturation du PS est invalide.";
+            s_TabLib[CodeErreurEntite.ERR_ID_FACTURATION_INVALIDE] = "Le format de l'identifiant de facturation du PS est invalide.";
 
-            s_TabLib[CodeErreurEntite.ERR_ACTL_LISTES] = "Il est nécessaire de mettre à jour les listes de motifs/durées.";
-            s_TabLib[CodeErreurEntite.ERR_PAS_DUREEIND] = "Aucune durée indicative n'est disponible pour ce motif d'arrêt de travail.";
+            s_TabLib[CodeErreurEntite.ERR_LISTES_NON_CHARGEES] = "Il est nécessaire de mettre à jour les listes de motifs/durées.";
+            s_TabLib[CodeErreurEntite.ERR_DUREES_INTROUVABLE] = "Aucune durée indicative n'est disponible pour ce motif d'arrêt de travail.";
             s_TabLib[CodeErreurEntite.ERR_MOTIF_INTROUVABLE] = "Ce motif d'arrêt de travail est introuvable.";
 
             s_TabLib[CodeErreurEntite.ERR_INCONNUE]         = "Erreur inconnue.";
