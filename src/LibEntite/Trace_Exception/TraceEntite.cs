@@ -28,12 +28,12 @@ namespace LibEntite.Trace_Exception
         /// <summary>
         /// Le fichier de configuration utilisateur
         /// </summary>
-        static string s_fichierConfig;
+        static string s_fichierConfig = FICHIER_CONFIG;
 
         /// <summary>
         /// Le fichier de sortie utilisateur
         /// </summary>
-        static string s_fichierSortie;
+        static string s_fichierSortie = FICHIER_SORTIE;
 
         /// <summary>
         /// Le niveau courant
