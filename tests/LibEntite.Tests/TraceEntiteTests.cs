@@ -27,7 +27,7 @@ namespace LibEntite.Tests
             {
                 TraceEntite.InitTraceEntite();
                 TraceEntite.TraceFct("Entite_GetProp", true);
-                TraceEntite.TraceFctArg(true, "cle_lue");
+                TraceEntite.TraceFctArg(true, "cle_lue", new int[] { 7, 8 });
                 TraceEntite.TraceCom("un commentaire");
                 Assert.Equal(CodeErreurEntite.ERR_PROP_INTROUVABLE, FctExportees.Entite_GetProp(new Entite(), "absente", buf, 16));
 
@@ -40,6 +40,7 @@ namespace LibEntite.Tests
                 Assert.Contains(" -> ENTITE_GETPROP", log);
                 Assert.Contains("\tEntrée:", log);
                 Assert.Contains("\t\t# cle_lue", log);
+                Assert.Contains("\t\t# 8", log);
                 Assert.Contains("\tCommentaire:", log);
                 Assert.Contains("\t\t# un commentaire", log);
                 Assert.Contains("[Exception] Code    : ERR_PROP_INTROUVABLE", log);

@@ -211,7 +211,7 @@ namespace LibEntite.Trace_Exception
                     }
                     else if (ArgCourant.GetType().IsArray)
                     {
-                        object[] T = (object[])ArgCourant;
+                        Array T = (Array)ArgCourant;
                         foreach (object Cell in T)
                             EcrireArgs(Sw, Cell);
                     }
