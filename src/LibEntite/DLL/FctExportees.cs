@@ -15,8 +15,7 @@ namespace LibEntite.DLL
             try
             {
                 Outils.CopyStringToPtr("", buf, tailleBuf);
-                string Res = ExceptionsEntite.GetLibelle((CodeErreurEntite)code);
-                Outils.CopyStringToPtr(Res, buf, tailleBuf);
+                Outils.CopyStringToPtr(ExceptionsEntite.GetLibelle((CodeErreurEntite)code), buf, tailleBuf);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -37,8 +36,7 @@ namespace LibEntite.DLL
             try
             {
                 Outils.CopyStringToPtr("", buf, tailleBuf);
-                string Res = VersionDLL.GetVersionDLL();
-                Outils.CopyStringToPtr(Res, buf, tailleBuf);
+                Outils.CopyStringToPtr(VersionDLL.GetVersionDLL(), buf, tailleBuf);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -94,10 +92,10 @@ namespace LibEntite.DLL
         {
             try
             {
-                string Temp = handle.ToStringMinimum();
-                int Temp2 = tailleBuf;
-                tailleBuf = Temp.Length + 1;
-                Outils.CopyStringToPtr(Temp, buf, Temp2);
+                string Dump = handle.ToStringMinimum();
+                int TailleDispo = tailleBuf;
+                tailleBuf = Dump.Length + 1;
+                Outils.CopyStringToPtr(Dump, buf, TailleDispo);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -117,10 +115,10 @@ namespace LibEntite.DLL
         {
             try
             {
-                string Temp = handle.ListeProprietes;
-                int Temp2 = tailleBuf;
-                tailleBuf = Temp.Length + 1;
-                Outils.CopyStringToPtr(Temp, buf, Temp2);
+                string Liste = handle.ListeProprietes;
+                int TailleDispo = tailleBuf;
+                tailleBuf = Liste.Length + 1;
+                Outils.CopyStringToPtr(Liste, buf, TailleDispo);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -141,8 +139,8 @@ namespace LibEntite.DLL
             try
             {
                 Outils.CopyStringToPtr("", buf, tailleBuf);
-                string Temp = handle.GetProp<string>(cle);
-                if (Temp != null) Outils.CopyStringToPtr(Temp, buf, tailleBuf);
+                string Val = handle.GetProp<string>(cle);
+                if (Val != null) Outils.CopyStringToPtr(Val, buf, tailleBuf);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -163,8 +161,8 @@ namespace LibEntite.DLL
             try
             {
                 Outils.CopyStringToPtr("", buf, tailleBuf);
-                string Temp = handle.GetProp<string>(cle, defaut);
-                if (Temp != null) Outils.CopyStringToPtr(Temp, buf, tailleBuf);
+                string Val = handle.GetProp<string>(cle, defaut);
+                if (Val != null) Outils.CopyStringToPtr(Val, buf, tailleBuf);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -186,9 +184,9 @@ namespace LibEntite.DLL
             try
             {
                 Outils.CopyStringToPtr("", buf, tailleBuf);
-                string Temp = handle.GetProp<string>(cle);
+                string Val = handle.GetProp<string>(cle);
                 estUnHandle = handle.GetProp(cle) is Entite;
-                if (Temp != null) Outils.CopyStringToPtr(Temp, buf, tailleBuf);
+                if (Val != null) Outils.CopyStringToPtr(Val, buf, tailleBuf);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -208,7 +206,7 @@ namespace LibEntite.DLL
         {
             try
             {
-                handle.SetProp(cle, (object)val);
+                handle.SetProp(cle, val);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
@@ -228,7 +226,7 @@ namespace LibEntite.DLL
         {
             try
             {
-                handle.SetProp(cle, (object)val);
+                handle.SetProp(cle, val);
             }
             catch (ExceptionsEntite exc) // Exceptions de la librairie
             {
