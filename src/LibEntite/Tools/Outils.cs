@@ -102,8 +102,7 @@ namespace LibEntite.Tools
 
         public static string ChangerFormatDate(string date, string formatIn, string formatOut)
         {
-            DateTime temp = StringToDate(date, formatIn);
-            return DateToString(temp,formatOut);
+            return DateToString(StringToDate(date, formatIn), formatOut);
         }
 
         /// <summary>
