@@ -128,7 +128,7 @@ namespace LibEntite.Trace_Exception
             s_estDansFonction = isAppel;
 
             // La fonction appelle un autre routine
-            string Petalage = DateTime.Now.ToString("dd/MM/yy HH:mm");
+            string Horodatage = DateTime.Now.ToString("dd/MM/yy HH:mm");
             string Entrant = isAppel ? " -> " : " <- ";
 
             // Activation par défaut des commentaires
@@ -136,7 +136,7 @@ namespace LibEntite.Trace_Exception
 
             // Ecriture dans le fichier 
             StreamWriter Sw = new StreamWriter(s_fichierSortie, true);
-            Sw.WriteLine(Petalage + Entrant + NomFct.ToUpper());
+            Sw.WriteLine(Horodatage + Entrant + NomFct.ToUpper());
             Sw.Close();
         }
 
@@ -211,8 +211,7 @@ namespace LibEntite.Trace_Exception
                     }
                     else if (ArgCourant.GetType().IsArray)
                     {
-                        Array T = (Array)ArgCourant;
-                        foreach (object Cell in T)
+                        foreach (object Cell in (Array)ArgCourant)
                             EcrireArgs(Sw, Cell);
                     }
                     else
